@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using Talrario;
+using UnityEngine.SceneManagement;
+
+public class BackToMenuBehaviour : StateMachineBehaviour {
+
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Talrario
+{
+    public interface BoardView
+    {
+        CardComponent GetCardAt(int x, int y);
+        List<TileComponent> GetFreeTiles();
+    }
+}
