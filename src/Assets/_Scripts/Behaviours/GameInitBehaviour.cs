@@ -32,7 +32,7 @@ namespace Talrario {
 						
 					} else {
 						
-						gameState.specs.initialPlayerCards.Add(new Player(playerIndex), allCardSpecs.cards);
+						gameState.specs.initialPlayerCards.Add(new Player(playerIndex, false), allCardSpecs.cards);
 						
 					}
 									
