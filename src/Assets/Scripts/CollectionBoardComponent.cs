@@ -198,6 +198,7 @@ namespace Talrario
 
         public void LoadRulesScene()
         {
+            UICardComponent.OnCardClick -= OnCardClick;
             UnityEngine.SceneManagement.SceneManager.LoadScene("RulesScene");
         }
 
