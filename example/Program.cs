@@ -83,7 +83,7 @@ namespace Talrario
             foreach (UIDeckComponent deck in Object.FindObjectsOfType<UIDeckComponent>())
             {
                 lines.Add(deck.name + ":");
-                foreach (UICardComponent card in deck.cards.Where(c => c && c.gameObject.activeInHierarchy && shown.Add(c)))
+                foreach (UICardComponent card in deck.cards.Where(c => c && c.currentDeck == deck && c.gameObject.activeInHierarchy && shown.Add(c)))
                 {
                     lines.Add("  " + Item(card.gameObject) + Describe(card));
                 }

@@ -18,11 +18,12 @@ namespace Talrario.Tests
         public Program program;
         public string screen;
         public string dataPath;
+        int seed;
 
         public Game(string sceneName = "CollectionScene", string dataPath = null, int seed = 0)
         {
             RuntimeHelpers.RunClassConstructor(typeof(ListUtils).TypeHandle);
-            UnityEngine.Random.InitState(seed);
+            UnityEngine.Random.InitState(this.seed = seed);
             this.dataPath = dataPath ?? Directory.CreateTempSubdirectory("talrario").FullName;
             Application.persistentDataPath = this.dataPath;
             PlayerLoop.quitRequested = false;
@@ -42,7 +43,7 @@ namespace Talrario.Tests
         // Restarts the program on the same save folder.
         public Game Restart(string sceneName = "CollectionScene")
         {
-            return new Game(sceneName, dataPath);
+            return new Game(sceneName, dataPath, seed);
         }
 
         public string Do(string line)

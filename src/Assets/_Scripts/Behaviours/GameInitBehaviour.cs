@@ -18,7 +18,7 @@ namespace Talrario {
 		override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {			
 			GameStateComponent gameState = animator.GetComponent<GameStateComponent>();
 			SceneMessageComponent sceneMessage = SceneMessages.ReadAndDelete();
-			if (sceneMessage != null) {
+			if (sceneMessage != null && sceneMessage.gameSpec != null) {
 				gameState.specs = sceneMessage.gameSpec;
 			} else {
 				gameState.specs = new GameSpec();

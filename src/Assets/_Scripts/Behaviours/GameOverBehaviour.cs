@@ -67,12 +67,12 @@ namespace Talrario {
 
 		void OnCardClick(UICardComponent uiCard) {
 
-			// unregister to make sure we don't get to this a second time before the scene is destroyed
-			UICardComponent.OnCardClick -= OnCardClick;
-
 			CardComponent card = uiCard.GetComponent<CardComponent>();
 
 			if (card.originalPlayer == gameState.GetLosingPlayer()) {
+
+				// unregister to make sure we don't get to this a second time before the scene is destroyed
+				UICardComponent.OnCardClick -= OnCardClick;
 
 				// if one is human and the other is AI, state what this will mean to the card collection				
 				int cardCountDiff = 0;				

@@ -33,6 +33,7 @@ namespace Talrario {
 		// OnStateExit is called when a transition ends and the state machine finishes evaluating this state
 		override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 			UICardComponent.OnCardClick -= OnCardClick;
+			TileComponent.OnTileClick -= OnTileClick;
 			UICardComponent.OnCardReachedTarget -= OnCardReachedTarget;
 		}
 
@@ -57,6 +58,8 @@ namespace Talrario {
 		}
 
 		new public void OnCardClick(UICardComponent card) {
+			if (!gameState.GetActivePlayerDeck().HasCard(card))
+				return;
 			base.OnCardClick(card);
 			UnhighlightCards(gameState);
 			animator.SetBool("changedCard", true);
