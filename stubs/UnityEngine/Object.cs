@@ -41,27 +41,19 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject go)
+            GameObject go = (GameObject)obj;
+            go.transform.SetParent(null);
+            foreach (GameObject g in go.Hierarchy())
             {
-                go.transform.SetParent(null);
-                foreach (GameObject g in go.Hierarchy())
-                {
-                    g.destroyed = true;
-                    g.components.ForEach(c => c.destroyed = true);
-                    GameObject.scene.Remove(g);
-                }
-            }
-            else if (obj is Component c)
-            {
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
+                g.destroyed = true;
+                g.components.ForEach(c => c.destroyed = true);
+                GameObject.scene.Remove(g);
             }
         }
 
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? ((Component)target).gameObject;
-            go.kept = true;
+            ((GameObject)target).kept = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -210,7 +202,6 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled = true;
     }
 
     public class MonoBehaviour : Behaviour

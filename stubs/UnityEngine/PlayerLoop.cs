@@ -87,7 +87,7 @@ namespace UnityEngine
 
         static List<T> Live<T>() where T : Behaviour
         {
-            return GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).Where(b => b.enabled).ToList();
+            return GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
         }
 
         // Calls a message method (private or not) of the behaviour, as Unity does by name.

@@ -41,9 +41,9 @@ namespace Talrario.Tests
         }
 
         // Restarts the program on the same save folder.
-        public Game Restart(string sceneName = "CollectionScene")
+        public Game Restart()
         {
-            return new Game(sceneName, dataPath, seed);
+            return new Game("CollectionScene", dataPath, seed);
         }
 
         public string Do(string line)
