@@ -23,12 +23,12 @@ namespace UnityEngine
             Time.frameCount++;
             Time.deltaTime = STEP;
             Time.time += STEP;
-            foreach (MonoBehaviour b in Live<MonoBehaviour>().Where(b => !b.started))
+            foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>().Where(b => !b.started))
             {
                 b.started = true;
                 Call(b, "Start");
             }
-            foreach (MonoBehaviour b in Live<MonoBehaviour>().Where(b => b.started))
+            foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.started))
             {
                 Call(b, "Update");
             }
@@ -43,7 +43,7 @@ namespace UnityEngine
                     Guard(c.Step);
                 }
             }
-            foreach (Animator a in Live<Animator>())
+            foreach (Animator a in Object.FindObjectsOfType<Animator>())
             {
                 Guard(a.Tick);
             }
@@ -83,11 +83,6 @@ namespace UnityEngine
             {
                 GameObject.scene.Remove(g);
             }
-        }
-
-        static List<T> Live<T>() where T : Behaviour
-        {
-            return GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
         }
 
         // Calls a message method (private or not) of the behaviour, as Unity does by name.

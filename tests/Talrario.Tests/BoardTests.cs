@@ -82,6 +82,12 @@ namespace Talrario.Tests
             return string.Join(" ", card.Substring(card.IndexOf("card")).Split(' ').Take(5));
         }
 
+        // The lines of the board: its tiles and the cards on them.
+        static string[] Board(Game game)
+        {
+            return game.screen.Split(Environment.NewLine).SkipWhile(l => !l.Contains("] tile")).ToArray();
+        }
+
         static int Count(Game game, string text)
         {
             return game.Lines(text).Length;
@@ -104,7 +110,7 @@ namespace Talrario.Tests
         public void ATurnPlacesThePickedCardOnAFreeTileAndTheAIAnswers()
         {
             Game game = Accept(seed: 2);
-            int placed = game.screen.Split(Environment.NewLine).SkipWhile(l => !l.Contains("] tile")).Count(l => l.Contains("card"));
+            int placed = Board(game).Count(l => l.Contains("card"));
             game.Click(game.Section("Player2Deck:")[0]);
             Assert.Null(game.Line("(highlighted)"));
             game.Click(game.Section("Player1Deck:")[0]);
@@ -115,7 +121,7 @@ namespace Talrario.Tests
             string tile = game.Line("(highlighted)");
             game.Click(tile);
 
-            string[] board = game.screen.Split(Environment.NewLine).SkipWhile(l => !l.Contains("] tile")).ToArray();
+            string[] board = Board(game);
             Assert.Equal(placed + 2, board.Count(l => l.Contains("card")));
             Assert.Equal(Values(picked), Values(board.SkipWhile(l => !l.EndsWith(tile.Substring(tile.IndexOf("tile"), 8))).ElementAt(1)));
             Assert.Equal(4, game.Section("Player1Deck:").Length);
@@ -129,7 +135,7 @@ namespace Talrario.Tests
         {
             Game game = PlayUntil("Victory!", seed => Accept("Accept", seed, ("Apprentice", 1), ("Bat Swarm", 2), ("Wolf Cub", 1), ("Hedge Witch", 1)), " new");
             Assert.Equal("ChooseCardLabel: Choose a card", game.Line("ChooseCardLabel"));
-            string[] board = game.screen.Split(Environment.NewLine).SkipWhile(l => !l.Contains("] tile")).ToArray();
+            string[] board = Board(game);
             game.Click(board.First(l => l.Contains("card")));
             Assert.Null(game.Line("ContinueButton"));
 
