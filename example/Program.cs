@@ -63,7 +63,7 @@ namespace Talrario
             return PlayerLoop.quitRequested ? "Quit." : Show();
         }
 
-        // What the screen shows: texts, then numbered buttons, cards and tiles.
+        // What the screen shows: texts, the turn indicator's side, then numbered buttons, cards and tiles.
         public string Show()
         {
             items.Clear();
@@ -74,6 +74,12 @@ namespace Talrario
                 {
                     lines.Add(label.name + ": " + (label is Text text ? text.text : ((TextMesh)label).text));
                 }
+            }
+            TurnIndicatorComponent indicator = Object.FindObjectOfType<TurnIndicatorComponent>();
+            if (indicator)
+            {
+                float x = indicator.transform.position.x;
+                lines.Add(indicator.name + ": " + (x < -1 ? "Player1" : x > 1 ? "Player2" : "none"));
             }
             foreach (Button button in Object.FindObjectsOfType<Button>())
             {

@@ -27,7 +27,8 @@ namespace Talrario.Tests
         }
 
         // The move of the player whose turn it is: the card and free tile that take the most cards.
-        static void Move(Game game)
+        // Returns that player's name.
+        static string Move(Game game)
         {
             foreach (string deck in new[] { "Player1Deck:", "Player2Deck:" })
             {
@@ -51,8 +52,9 @@ namespace Talrario.Tests
                     .OrderByDescending(m => m.gain).First();
                 game.Click(best.card);
                 game.Click(best.line);
-                return;
+                return deck.Replace("Deck:", "");
             }
+            return null;
         }
 
         static Game PlayToGameOver(Game game)
@@ -169,7 +171,12 @@ namespace Talrario.Tests
             game.TakeHand();
             game.Click("AcceptHotSeat");
             Assert.Equal(game.Section("Player1Deck:").Select(Values).Order(), game.Section("Player2Deck:").Select(Values).Order());
-            PlayToGameOver(game);
+            while (game.Line("VictoryLabel") == null)
+            {
+                string indicator = game.Line("TurnIndicator");
+                Assert.Equal("TurnIndicator: " + Move(game), indicator);
+            }
+            Assert.Equal("TurnIndicator: none", game.Line("TurnIndicator"));
             if (game.Line("Draw!") == null)
             {
                 Assert.Equal("VictoryLabel: Victory!", game.Line("VictoryLabel"));

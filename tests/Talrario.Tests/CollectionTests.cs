@@ -17,7 +17,7 @@ namespace Talrario.Tests
         public void TheCollectionOpensOnItsFirstPage()
         {
             Assert.Equal("PageLabel: 1 / 2", game.Line("PageLabel"));
-            Assert.Equal("ProgressLabel: 12 / 12", game.Line("ProgressLabel"));
+            Assert.Equal("ProgressLabel: 12 / 15", game.Line("ProgressLabel"));
             Assert.Equal(10, game.Section("CollectionDeck:").Length);
             Assert.EndsWith("card 1 2 4 1 blue \"Bat Swarm\" 2/2", game.Line("Bat Swarm"));
             Assert.EndsWith("Accept (disabled)", game.Line("Accept"));

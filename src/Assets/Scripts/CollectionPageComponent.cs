@@ -45,7 +45,7 @@ namespace Talrario
         public void InitCollectionPage(CardCollection initialCardCollection)
         {
             cardCollection = initialCardCollection.Clone();
-            collectionProgressValueLabel.text = initialCardCollection.GetDistinctCardCount() + " / " + collectionBoard.InitialCollection.items.Count;
+            collectionProgressValueLabel.text = initialCardCollection.GetDistinctCardCount() + " / " + collectionBoard.persistance.allCards.cards.Count;
         }
 
         public void Refresh()
