@@ -62,7 +62,7 @@ namespace Talrario
             var possibleCards = GetPossibleCards(AICollection, min, max);
 
             int i = max, j = min, k=0;
-            while (possibleCards.Count == 0)
+            while (possibleCards.Count == 0 && (j > MIN_POWER_SUM || i < MAX_POWER_SUM))
             {
                 j = j - (((k%2) == 0) ? 1 : 0);
                 i = i + (((k%2) != 0) ? 1 : 0);
@@ -147,11 +147,11 @@ namespace Talrario
             {
                 if (IsPossibleCard( card, min, max))
                 {
-                    if (card.rarity == RarityCollection.Rarity.COMMON)
+                    if (card.rarity == RarityCollection.Rarity.SILVER)
                     {
                         rareCards.Add(card);
                     }
-                    else if (card.rarity == RarityCollection.Rarity.SILVER)
+                    else if (card.rarity == RarityCollection.Rarity.GOLD)
                     {
                         goldCards.Add(card);
                     }
