@@ -61,8 +61,6 @@ namespace Talrario
             {
                 AddTilePosition(targetTile, position, tiles);
             }
-
-            AddTilePosition(targetTile, position, tiles);
         }
 
         public PossibleTile GetFreeTiles(TileComponent tile)
@@ -88,8 +86,6 @@ namespace Talrario
             {
                 AddTilePosition(targetTile, position, tiles);
             }
-
-            AddTilePosition(targetTile, position, tiles);
         }
 
         /*************

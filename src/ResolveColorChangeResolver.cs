@@ -116,25 +116,25 @@ namespace Talrario
         {
             bool change = false;
 
-            if (position != 0 && topTile.card && IsCorrectPair( topTile, activeSum, activeTile.card.spec.valueTop + topTile.card.spec.valueBottom))
+            if (position != 0 && topTile.card && IsCorrectSame( topTile, activeSum, activeTile.card.spec.valueTop + topTile.card.spec.valueBottom))
             {
                 AddComboChangedTile(topTile);
                 change = true;
             }
 
-            if (position != 1 && bottomTile.card && IsCorrectPair( bottomTile, activeSum, activeTile.card.spec.valueBottom + bottomTile.card.spec.valueTop))
+            if (position != 1 && bottomTile.card && IsCorrectSame( bottomTile, activeSum, activeTile.card.spec.valueBottom + bottomTile.card.spec.valueTop))
             {
                 AddComboChangedTile(bottomTile);
                 change = true;
             }
 
-            if (position != 2 && leftTile.card && IsCorrectPair( leftTile, activeSum, activeTile.card.spec.valueLeft + leftTile.card.spec.valueRight))
+            if (position != 2 && leftTile.card && IsCorrectSame( leftTile, activeSum, activeTile.card.spec.valueLeft + leftTile.card.spec.valueRight))
             {
                 AddComboChangedTile(leftTile);
                 change = true;
             }
 
-            if (position != 3 && rightTile.card && IsCorrectPair( rightTile, activeSum, activeTile.card.spec.valueRight + rightTile.card.spec.valueLeft))
+            if (position != 3 && rightTile.card && IsCorrectSame( rightTile, activeSum, activeTile.card.spec.valueRight + rightTile.card.spec.valueLeft))
             {
                 AddComboChangedTile(rightTile);
                 change = true;
