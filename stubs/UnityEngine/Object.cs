@@ -21,6 +21,10 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object
         {
             GameObject source = original as GameObject;
+            if (source == null)
+            {
+                return (T)original.MemberwiseClone();
+            }
             return Instantiate(original, source.transform.position, source.transform.rotation, null);
         }
 

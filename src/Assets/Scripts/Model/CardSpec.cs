@@ -73,11 +73,13 @@ namespace Talrario
 
         public CardSpecList Clone()
         {
-            CardSpecList clone = new CardSpecList();
+            CardSpecList clone = CreateInstance<CardSpecList>();
             clone.cards = new List<CardSpec>();
             foreach (CardSpec current in this.cards)
             {
-                clone.cards.Add(new CardSpec(current.name, current.valueTop, current.valueRight, current.valueBottom, current.valueLeft));
+                CardSpec card = Instantiate(current);
+                card.name = current.name;
+                clone.cards.Add(card);
             }
             return clone;
         }

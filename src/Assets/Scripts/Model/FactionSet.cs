@@ -30,7 +30,7 @@ namespace Talrario
 
         public FactionSet Clone()
         {
-            return new FactionSet(faction, glow, sphere);
+            return Instantiate(this);
         }
 
         public override bool Equals(object o)

@@ -33,7 +33,7 @@ namespace Talrario
 
         public RaritySet Clone()
         {
-            return new RaritySet(rarity, cross, longBanner, shortBanner, border);
+            return Instantiate(this);
         }
 
         public override bool Equals(object o)
