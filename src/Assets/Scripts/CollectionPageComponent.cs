@@ -17,6 +17,7 @@ namespace Talrario
         [SerializeField] public CollectionBoardComponent collectionBoard;
 
         private static int currentPage = 0;
+        private float lastHorizontal = 0;
 
         private CardCollection cardCollection;
 
@@ -33,13 +34,14 @@ namespace Talrario
         void Update()
         {
             float horizontal = Input.GetAxis("Horizontal");
-            if (horizontal < 0)
+            if (horizontal < 0 && lastHorizontal >= 0)
             {
                 PreviousPage();
             }
-            else if (horizontal > 0) {
+            else if (horizontal > 0 && lastHorizontal <= 0) {
                 NextPage();
             }
+            lastHorizontal = horizontal;
         }
 
         public void InitCollectionPage(CardCollection initialCardCollection)
