@@ -43,6 +43,14 @@ namespace Talrario.Tests
             Assert.Equal("PageLabel: 1 / 2", game.Line("PageLabel"));
             Assert.StartsWith("Unknown", game.Do("click 99"));
             Assert.Equal("PageLabel: 1 / 2", game.Do("left").Split(Environment.NewLine)[1]);
+
+            CollectionPageComponent.CARDS_PER_PAGE = 4;
+            for (int frame = 0; frame < 20; frame++)
+            {
+                Input.SetAxis("Horizontal", 1);
+                PlayerLoop.Frame();
+            }
+            Assert.Equal("PageLabel: 2 / 3", game.program.Show().Split(Environment.NewLine)[1]);
         }
 
         [Fact]

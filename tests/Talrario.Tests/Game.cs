@@ -36,6 +36,7 @@ namespace Talrario.Tests
                 FieldInfo field = type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic);
                 field.SetValue(null, field.FieldType == typeof(int) ? 0 : null);
             }
+            CollectionPageComponent.CARDS_PER_PAGE = 2 * UIDeckComponent.CARDS_PER_ROW_TABLE;
             program = new Program();
             screen = program.Start(sceneName);
         }

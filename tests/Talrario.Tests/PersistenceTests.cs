@@ -72,6 +72,14 @@ namespace Talrario.Tests
         }
 
         [Fact]
+        public void ACloneOfTheCardListKeepsEachCardsLabelAndData()
+        {
+            CardSpec clone = data.allCards.Clone().FindByLabel("Bat Swarm");
+            Assert.NotSame(data.allCards.FindByLabel("Bat Swarm"), clone);
+            Assert.Equal((FactionCollection.Faction.VAMPIRE, RarityCollection.Rarity.GOLD, 0), (clone.faction, clone.rarity, clone.CompareTo(data.allCards.FindByLabel("Bat Swarm"))));
+        }
+
+        [Fact]
         public void ChangingACardCountAddsRemovesAndNeverGoesBelowZero()
         {
             CollectionBoardComponent board = persistance.gameObject.AddComponent<CollectionBoardComponent>();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -90,6 +91,16 @@ namespace Talrario.Tests
         }
 
         [Fact]
+        public void UnderThePlusWallRuleAWallWhoseSumMatchesTakesTheNeighbour()
+        {
+            board.Init(new GameSpec { plusWall = true }, tiles);
+            board.outOfBoard.card = Card(red, 5, 5, 5, 5);
+            CardComponent right = Put(1, 1, Card(red, 9, 9, 9, 4));
+            Play(0, 1, Card(blue, 1, 3, 1, 2));
+            Assert.Equal(blue, right.controllingPlayer);
+        }
+
+        [Fact]
         public void TheScoresNameTheWinnerTheLoserOrADraw()
         {
             board.Init(new GameSpec(), tiles);
@@ -137,6 +148,18 @@ namespace Talrario.Tests
         }
 
         [Fact]
+        public void TheAIListsEachFreeNeighbourOnceAndOnlyTheNeighboursItCanSave()
+        {
+            board.Init(new GameSpec(), tiles);
+            red.InitIA(new GameObject("Hand").AddComponent<UIDeckComponent>(), board);
+            Put(0, 0, Card(red, 1, 1, 1, 1));
+            Put(1, 0, Card(red, 1, 1, 1, 1));
+            Put(2, 0, Card(red, 1, 1, 1, 1));
+            Assert.Equal(new[] { tiles[0][2], tiles[1][1] }, red.aiTools.GetFreeTiles(tiles[0][1]).tiles.Select(t => t.tile));
+            Assert.Equal(new[] { tiles[1][0] }, red.aiTools.GetSavableTiles(tiles[1][1]).tiles.Select(t => t.tile));
+        }
+
+        [Fact]
         public void TheAIDeckHasFiveCardsOfTheListAtEachDifficulty()
         {
             Scenes data = new Scenes(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Data", "cards.tsv"));
@@ -146,7 +169,13 @@ namespace Talrario.Tests
                 List<CardSpec> deck = AIDeckGenerator.Generate(data.allCards, data.initialCollection, hand, difficulty);
                 Assert.Equal(5, deck.Count);
                 Assert.All(deck, card => Assert.Contains(card, data.allCards.cards));
+                Assert.All(new[] { RarityCollection.Rarity.GOLD, RarityCollection.Rarity.SILVER }, rarity => Assert.True(deck.Where(card => card.rarity == rarity).Distinct().Count() < (int)difficulty));
             }
+
+            CardSpecList noCommons = ScriptableObject.CreateInstance<CardSpecList>();
+            noCommons.cards = data.allCards.cards.Where(card => card.rarity != RarityCollection.Rarity.COMMON).ToList();
+            Task generate = Task.Run(() => AIDeckGenerator.Generate(noCommons, data.initialCollection, hand, AIDeckGenerator.Difficulty.EASY));
+            Assert.Same(generate, Task.WhenAny(generate, Task.Delay(10000)).Result);
         }
     }
 }
