@@ -74,9 +74,10 @@ namespace Talrario.Tests
         [Fact]
         public void ACloneOfTheCardListKeepsEachCardsLabelAndData()
         {
+            CardSpec original = data.allCards.FindByLabel("Bat Swarm");
             CardSpec clone = data.allCards.Clone().FindByLabel("Bat Swarm");
-            Assert.NotSame(data.allCards.FindByLabel("Bat Swarm"), clone);
-            Assert.Equal((FactionCollection.Faction.VAMPIRE, RarityCollection.Rarity.GOLD, 0), (clone.faction, clone.rarity, clone.CompareTo(data.allCards.FindByLabel("Bat Swarm"))));
+            Assert.NotSame(original, clone);
+            Assert.Equal((FactionCollection.Faction.VAMPIRE, RarityCollection.Rarity.GOLD, 0), (clone.faction, clone.rarity, clone.CompareTo(original)));
         }
 
         [Fact]
