@@ -45,11 +45,11 @@ namespace Talrario
             stFreeTiles.tile = tile;
             stFreeTiles.tiles = new List<TilePosition>();
 
-            AddSavableTiles( tile.x, tile.y - 1, 0, stFreeTiles.tiles);
-            AddSavableTiles( tile.x, tile.y + 1, 1, stFreeTiles.tiles);
+            AddSavableTiles( tile.x, tile.y - 1, BoardComponent.TOPTILE, stFreeTiles.tiles);
+            AddSavableTiles( tile.x, tile.y + 1, BoardComponent.BOTTOMTILE, stFreeTiles.tiles);
 
-            AddSavableTiles( tile.x - 1, tile.y, 2, stFreeTiles.tiles);
-            AddSavableTiles( tile.x + 1, tile.y, 3, stFreeTiles.tiles);
+            AddSavableTiles( tile.x - 1, tile.y, BoardComponent.LEFTTILE, stFreeTiles.tiles);
+            AddSavableTiles( tile.x + 1, tile.y, BoardComponent.RIGHTTILE, stFreeTiles.tiles);
 
             return stFreeTiles;
         }
@@ -70,11 +70,11 @@ namespace Talrario
             stFreeTiles.tile = tile;
             stFreeTiles.tiles = new List<TilePosition>();
 
-            AddFreeTiles( tile.x, tile.y - 1, 0, stFreeTiles.tiles);
-            AddFreeTiles( tile.x, tile.y + 1, 1, stFreeTiles.tiles);
+            AddFreeTiles( tile.x, tile.y - 1, BoardComponent.TOPTILE, stFreeTiles.tiles);
+            AddFreeTiles( tile.x, tile.y + 1, BoardComponent.BOTTOMTILE, stFreeTiles.tiles);
 
-            AddFreeTiles( tile.x - 1, tile.y, 2, stFreeTiles.tiles);
-            AddFreeTiles( tile.x + 1, tile.y, 3, stFreeTiles.tiles);
+            AddFreeTiles( tile.x - 1, tile.y, BoardComponent.LEFTTILE, stFreeTiles.tiles);
+            AddFreeTiles( tile.x + 1, tile.y, BoardComponent.RIGHTTILE, stFreeTiles.tiles);
 
             return stFreeTiles;
         }
@@ -108,11 +108,11 @@ namespace Talrario
             stTargetTile.tile = tile;
             stTargetTile.tiles = new List<TilePosition>();
 
-            AddTarget(tile.x, tile.y - 1, 0, stTargetTile.tiles);
-            AddTarget(tile.x, tile.y + 1, 1, stTargetTile.tiles);
+            AddTarget(tile.x, tile.y - 1, BoardComponent.TOPTILE, stTargetTile.tiles);
+            AddTarget(tile.x, tile.y + 1, BoardComponent.BOTTOMTILE, stTargetTile.tiles);
 
-            AddTarget(tile.x - 1, tile.y, 2, stTargetTile.tiles);
-            AddTarget(tile.x + 1, tile.y, 3, stTargetTile.tiles);
+            AddTarget(tile.x - 1, tile.y, BoardComponent.LEFTTILE, stTargetTile.tiles);
+            AddTarget(tile.x + 1, tile.y, BoardComponent.RIGHTTILE, stTargetTile.tiles);
 
             return stTargetTile;
         }

@@ -74,25 +74,25 @@ namespace Talrario
         {
             bool change = false;
 
-            if (position != 0 && topTile.card != null && IsCorrectPair( topTile, activeTile.card.spec.valueTop, topTile.card.spec.valueBottom))
+            if (position != BoardComponent.TOPTILE && topTile.card != null && IsCorrectPair( topTile, activeTile.card.spec.valueTop, topTile.card.spec.valueBottom))
             {
                 AddComboChangedTile(topTile);
                 change = true;
             }
 
-            if (position != 1 && bottomTile.card != null && IsCorrectPair( bottomTile, activeTile.card.spec.valueBottom, bottomTile.card.spec.valueTop) )
+            if (position != BoardComponent.BOTTOMTILE && bottomTile.card != null && IsCorrectPair( bottomTile, activeTile.card.spec.valueBottom, bottomTile.card.spec.valueTop) )
             {
                 AddComboChangedTile(bottomTile);
                 change = true;
             }
 
-            if (position != 2 && leftTile.card != null && IsCorrectPair( leftTile, activeTile.card.spec.valueLeft, leftTile.card.spec.valueRight))
+            if (position != BoardComponent.LEFTTILE && leftTile.card != null && IsCorrectPair( leftTile, activeTile.card.spec.valueLeft, leftTile.card.spec.valueRight))
             {
                 AddComboChangedTile(leftTile);
                 change = true;
             }
 
-            if (position != 3 && rightTile.card != null && IsCorrectPair( rightTile, activeTile.card.spec.valueRight, rightTile.card.spec.valueLeft))
+            if (position != BoardComponent.RIGHTTILE && rightTile.card != null && IsCorrectPair( rightTile, activeTile.card.spec.valueRight, rightTile.card.spec.valueLeft))
             {
                 AddComboChangedTile(rightTile);
                 change = true;
@@ -116,25 +116,25 @@ namespace Talrario
         {
             bool change = false;
 
-            if (position != 0 && topTile.card && IsCorrectSame( topTile, activeSum, activeTile.card.spec.valueTop + topTile.card.spec.valueBottom))
+            if (position != BoardComponent.TOPTILE && topTile.card && IsCorrectSame( topTile, activeSum, activeTile.card.spec.valueTop + topTile.card.spec.valueBottom))
             {
                 AddComboChangedTile(topTile);
                 change = true;
             }
 
-            if (position != 1 && bottomTile.card && IsCorrectSame( bottomTile, activeSum, activeTile.card.spec.valueBottom + bottomTile.card.spec.valueTop))
+            if (position != BoardComponent.BOTTOMTILE && bottomTile.card && IsCorrectSame( bottomTile, activeSum, activeTile.card.spec.valueBottom + bottomTile.card.spec.valueTop))
             {
                 AddComboChangedTile(bottomTile);
                 change = true;
             }
 
-            if (position != 2 && leftTile.card && IsCorrectSame( leftTile, activeSum, activeTile.card.spec.valueLeft + leftTile.card.spec.valueRight))
+            if (position != BoardComponent.LEFTTILE && leftTile.card && IsCorrectSame( leftTile, activeSum, activeTile.card.spec.valueLeft + leftTile.card.spec.valueRight))
             {
                 AddComboChangedTile(leftTile);
                 change = true;
             }
 
-            if (position != 3 && rightTile.card && IsCorrectSame( rightTile, activeSum, activeTile.card.spec.valueRight + rightTile.card.spec.valueLeft))
+            if (position != BoardComponent.RIGHTTILE && rightTile.card && IsCorrectSame( rightTile, activeSum, activeTile.card.spec.valueRight + rightTile.card.spec.valueLeft))
             {
                 AddComboChangedTile(rightTile);
                 change = true;
@@ -227,10 +227,10 @@ namespace Talrario
 
 
             // Resolve all tiles
-            ResolveTarget(topTile, 0);
-            ResolveTarget(bottomTile, 1);
-            ResolveTarget(leftTile, 2);
-            ResolveTarget(rightTile, 3);
+            ResolveTarget(topTile, BoardComponent.TOPTILE);
+            ResolveTarget(bottomTile, BoardComponent.BOTTOMTILE);
+            ResolveTarget(leftTile, BoardComponent.LEFTTILE);
+            ResolveTarget(rightTile, BoardComponent.RIGHTTILE);
 
             ChangeColor();
 

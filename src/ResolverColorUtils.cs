@@ -43,19 +43,19 @@ namespace Talrario
 
             switch (position)
             {
-                case 0:
+                case BoardComponent.TOPTILE:
                     compareValue.activeValue = activeCard.spec.valueTop;
                     compareValue.targetValue = targetCard.spec.valueBottom;
                     break;
-                case 1:
+                case BoardComponent.BOTTOMTILE:
                     compareValue.activeValue = activeCard.spec.valueBottom;
                     compareValue.targetValue = targetCard.spec.valueTop;
                     break;
-                case 2:
+                case BoardComponent.LEFTTILE:
                     compareValue.activeValue = activeCard.spec.valueLeft;
                     compareValue.targetValue = targetCard.spec.valueRight;
                     break;
-                case 3:
+                case BoardComponent.RIGHTTILE:
                     compareValue.activeValue = activeCard.spec.valueRight;
                     compareValue.targetValue = targetCard.spec.valueLeft;
                     break;
