@@ -15,7 +15,7 @@ namespace Talrario
 
             if (messageObject != null)
             {
-                var component = messageObject.GetComponent <SceneMessageComponent> () as SceneMessageComponent;
+                var component = messageObject.GetComponent <SceneMessageComponent> ();
 
                 Object.Destroy(messageObject);
 
