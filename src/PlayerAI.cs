@@ -46,7 +46,7 @@ namespace Talrario
             {
                 maxCaptured = 1,
                 maxCapturable = 1,
-                minPower = 41,
+                minPower = AIDeckGenerator.MAX_POWER_SUM,
                 possibleActions = new List<PlayerAIAction>()
             };
         }

@@ -157,7 +157,7 @@ namespace Talrario
         public CardComponent GetLowestCard(List<CardComponent> cards)
         {
             CardComponent goMinCard = null;
-            int minPower = 41;
+            int minPower = AIDeckGenerator.MAX_POWER_SUM;
             foreach (CardComponent card in cards)
             {
                 int temp = AI.rTools.GetCardPower( card.spec);

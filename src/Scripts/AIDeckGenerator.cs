@@ -186,11 +186,11 @@ namespace Talrario
             int cardSum = 0;
             deckParam.difficulty = difficulty;
             deckParam.minSum = MAX_POWER_SUM;
-            deckParam.maxSum = 4;
+            deckParam.maxSum = MIN_POWER_SUM;
             deckParam.maxValue = 1;
             deckParam.sum = 0;
             deckParam.minCard = MAX_POWER_SUM;
-            deckParam.maxCard = 4;
+            deckParam.maxCard = MIN_POWER_SUM;
 
             foreach (CardSpec card in playerHand)
             {

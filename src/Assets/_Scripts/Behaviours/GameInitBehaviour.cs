@@ -26,7 +26,7 @@ namespace Talrario {
 				
 				for (int playerIndex=0; playerIndex<2; ++playerIndex)
 				
-					if (playerIndex == 1) {
+					if (playerIndex == Player.REDPLAYER) {
 						
 						gameState.specs.initialPlayerCards.Add(new PlayerAI(playerIndex), allCardSpecs.cards);
 						
@@ -46,7 +46,7 @@ namespace Talrario {
 				List<CardSpec> cards = gameState.specs.initialPlayerCards[player];
 				ListUtils.Shuffle(cards);
 
-				for (int i=0; i<5; ++i) {
+				for (int i=0; i<CollectionBoardComponent.DECK_SIZE; ++i) {
 					
 					GameObject cardGO = Instantiate(cardPrefab, deck.transform.position, deck.transform.rotation, deck.transform);
 					cardGO.name = "Card-p" + player.index + "-" + i;
