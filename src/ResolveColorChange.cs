@@ -21,7 +21,7 @@ namespace Talrario
             this.tools = new ResolverColorUtils( gameSpec, boardTiles, outOfBoard);
         }
 
-        protected void ComboEffect(TileComponent taretTile)
+        protected void ComboEffect(TileComponent targetTile)
         {
         }
 

@@ -46,18 +46,18 @@ namespace Talrario
 
         public static List<CardSpec> Generate( CardSpecList allCards, CardCollection playerCollection, List<CardSpec> playerHand, Difficulty difficulty)
         {
-            InitParamters(playerHand, difficulty);            
+            InitParameters(playerHand, difficulty);            
 
             List<CardSpec> AICollection = GetAICollection( allCards, playerCollection);
 
             hand.Clear();
-            ComplateHand( AICollection, deckParam.minSum, deckParam.maxSum);
+            CompleteHand( AICollection, deckParam.minSum, deckParam.maxSum);
 
             ListUtils.Shuffle(hand);
             return hand;
         }
 
-        static void ComplateHand( List<CardSpec> AICollection, int min, int max )
+        static void CompleteHand( List<CardSpec> AICollection, int min, int max )
         {
             var possibleCards = GetPossibleCards(AICollection, min, max);
 
@@ -78,14 +78,14 @@ namespace Talrario
 
                 if( DECK_SIZE - hand.Count == 1)
 				{
-                    ComplateHand( AICollection, deckParam.sum - sum, deckParam.sum - sum);
+                    CompleteHand( AICollection, deckParam.sum - sum, deckParam.sum - sum);
                 } 
                 else
 				{
                     j = GetLimit(sum, deckParam.maxCard);
                     i = GetLimit(sum, deckParam.minCard);
 
-                    ComplateHand( AICollection, j, i);
+                    CompleteHand( AICollection, j, i);
                 }
             }
         }
@@ -181,7 +181,7 @@ namespace Talrario
             return possibleCards;
         }
 
-        static void InitParamters(List<CardSpec> playerHand, Difficulty difficulty)
+        static void InitParameters(List<CardSpec> playerHand, Difficulty difficulty)
 		{
             int cardSum = 0;
             deckParam.difficulty = difficulty;
