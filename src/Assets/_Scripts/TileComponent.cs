@@ -33,7 +33,7 @@ namespace Talrario {
 		}
 
 		public string ToString() {
-			return "Tile[" + x + "-" + y + ":" + (card ? card.GetComponent<CardComponent>().spec.name : "NULL") + "]";
+			return "Tile[" + x + "-" + y + ":" + (card ? card.spec.name : "NULL") + "]";
 		}
 
 	}
